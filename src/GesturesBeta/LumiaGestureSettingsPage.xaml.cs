@@ -1,0 +1,9 @@
+namespace LumiaGestureSettingsBeta
+{
+    public enum LogLevel
+    {
+        Info,
+        Warning,
+        Error
+    }
+}
