@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using System.Windows.Resources;
 using System.IO;
 using GestureServiceUpdatelib;
-using Windows.Networking;
 
 namespace LumiaGestureSettingsBeta
 {
