@@ -18,7 +18,14 @@ namespace LumiaGestureSettings_WinPRTComponent
 
         private static Dictionary<string, Dictionary<string, object>> Keys
         {
-            get { return keys ?? (keys = Read()); }
+            get
+            {
+                if (keys == null)
+                {
+                    Read();
+                }
+                return keys;
+            }
         }
 
         public static bool KeyExists(string key)
@@ -80,12 +87,12 @@ namespace LumiaGestureSettings_WinPRTComponent
             return values;
         }
 
-        private static Dictionary<string, Dictionary<string, object>> Read()
+        private static void Read()
         {
             keys = new Dictionary<string, Dictionary<string, object>>(StringComparer.OrdinalIgnoreCase);
             if (!File.Exists(RegFile))
             {
-                return keys;
+                return;
             }
 
             Dictionary<string, object> values = null;
@@ -104,7 +111,6 @@ namespace LumiaGestureSettings_WinPRTComponent
                         : Unescape(value.Groups[3].Value);
                 }
             }
-            return keys;
         }
 
         private static bool Write()

@@ -12,7 +12,7 @@ namespace Tests
     /// </summary>
     internal sealed class Phone : IDisposable
     {
-        public const string Header = "Windows Registry Editor Version 5.00\n\n";
+        private const string Header = "Windows Registry Editor Version 5.00\n\n";
         public const string ServiceUpToDate = "[Software\\OEM\\NOKIA\\GestureService\\Config]\n\"ServiceVersion\"=\"2.1.0.0\"\n";
         public const string AlsAvailable = "[Software\\OEM\\NOKIA\\GestureService\\FeaturesAvailable]\n\"ALSAvailable\"=dword:00000001\n";
 
