@@ -21,8 +21,15 @@ namespace Example
                 .SetValue(null, new OperatingSystem(PlatformID.Win32NT, new Version(osVersion)));
 
             var app = new App();
-            app.Run(PhoneApplicationService.Current.RaiseLaunching);
-            app.Run(App.RootFrame.RunNavigation);
+
+            // Runs the user's input into app code, then the navigation it queued
+            void Deliver(Action input)
+            {
+                app.Run(input);
+                app.Run(App.RootFrame.RunNavigation);
+            }
+
+            Deliver(PhoneApplicationService.Current.RaiseLaunching);
             Print();
 
             string line;
@@ -36,8 +43,7 @@ namespace Example
                     Console.WriteLine("no such command or target: " + line);
                     continue;
                 }
-                app.Run(input);
-                app.Run(App.RootFrame.RunNavigation);
+                Deliver(input);
                 Print();
             }
 
@@ -45,8 +51,7 @@ namespace Example
             bool wentBack = true;
             while (App.RootFrame.Content != null && wentBack)
             {
-                app.Run(() => wentBack = App.RootFrame.PressBack());
-                app.Run(App.RootFrame.RunNavigation);
+                Deliver(() => wentBack = App.RootFrame.PressBack());
             }
         }
 
