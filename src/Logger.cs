@@ -34,32 +34,24 @@ namespace LumiaGestureSettingsBeta
                     case LogLevel.Error:
                         if (EtwTracer.ErrorTraceEnabled())
                         {
-                            string msg0 = string.Format("<{0}>[{1}]: {2}", System.Environment.CurrentManagedThreadId, level.ToString().First(), (args == null || args.Length == 0 ? format : string.Format(format, args)));
-
-                            EtwTracer.Error(msg0);
+                            EtwTracer.Error(string.Format("<{0}>[{1}]: {2}", System.Environment.CurrentManagedThreadId, level.ToString().First(), (args == null || args.Length == 0 ? format : string.Format(format, args))));
                         }
                         break;
                     case LogLevel.Info:
                         if (EtwTracer.InfoTraceEnabled())
                         {
-                            string msg1 = string.Format("<{0}>[{1}]: {2}", System.Environment.CurrentManagedThreadId, level.ToString().First(), (args == null || args.Length == 0 ? format : string.Format(format, args)));
-
-                            EtwTracer.Info(msg1);
+                            EtwTracer.Info(string.Format("<{0}>[{1}]: {2}", System.Environment.CurrentManagedThreadId, level.ToString().First(), (args == null || args.Length == 0 ? format : string.Format(format, args))));
                         }
                         break;
                     case LogLevel.Warning:
                         if (EtwTracer.WarningTraceEnabled())
                         {
-                            string msg2 = string.Format("<{0}>[{1}]: {2}", System.Environment.CurrentManagedThreadId, level.ToString().First(), (args == null || args.Length == 0 ? format : string.Format(format, args)));
-
-                            EtwTracer.Warning(msg2);
+                            EtwTracer.Warning(string.Format("<{0}>[{1}]: {2}", System.Environment.CurrentManagedThreadId, level.ToString().First(), (args == null || args.Length == 0 ? format : string.Format(format, args))));
                         }
                         break;
                     default:
                         break;
                 }
-
-                string output = string.Format("[{0}.{0:fff}]<{1}>[{2}]: {3}", DateTime.Now, Environment.CurrentManagedThreadId.ToString("00"), level.ToString().First(), args == null || args.Length == 0 ? format : string.Format(format, args));
             }
             catch (Exception)
             {

@@ -98,7 +98,6 @@ namespace LumiaGestureSettingsBeta
             SettingsDesciptionTitle.FontSize *= fontPct;
             SettingsDesciption.FontSize *= fontPct;
 
-            var dt = MainLongListSelector.ItemTemplate;
             MainLongListSelector.ItemTemplate = (DataTemplate) Resources["ListItemTemplateHD"];
         }
 

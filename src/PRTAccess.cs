@@ -41,7 +41,7 @@ namespace LumiaGestureSettingsBeta
 
         public string GetRegistryString(string key, string name)
         {
-            return (string)CRegConfig.GetStringProperty(key, name);
+            return CRegConfig.GetStringProperty(key, name);
         }
         
         public bool SetRegistryString(string key, string name, string value)
